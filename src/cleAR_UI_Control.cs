@@ -733,7 +733,7 @@ public class cleAR_UI_Control : MonoBehaviour {
         return middlePoint;
     }
 
-    private Vector3 SetCylinderPosition(GameObject next, Vector3 beginPoint, Vector3 endPoint, float scale)
+    public Vector3 SetCylinderPosition(GameObject next, Vector3 beginPoint, Vector3 endPoint, float scale)
     {
         // The cylinder is centred between the two points, aimed along them by LookAt, and
         // stretched on its local z to the segment length.
@@ -751,7 +751,7 @@ public class cleAR_UI_Control : MonoBehaviour {
         return middlePoint;
     }
 
-    private Vector3 [] SetBeginAndEndPoint(Vector3 [] vectorsMethod, float scale)
+    public Vector3 [] SetBeginAndEndPoint(Vector3 [] vectorsMethod, float scale)
     {
         int number = 0;
         Vector3[] linePoint = new Vector3[2];
