@@ -120,7 +120,7 @@ public class JobTests
     [Fact]
     public void LineAndPlaneMeetInAPoint()
     {
-        Enter(0, "SelectLine", "1", "2", "0", "0", "0", "1");
+        Enter(0, "SelectLine", "1", "2", "1", "0", "0", "1");
         Enter(1, "DefaultPlane", "0", "0", "3", "1", "0", "0", "0", "1", "0");
         Assert.Equal("(1,2,3)", Label);
         Assert.True(start.control.intersectButton.activeSelf);
@@ -130,7 +130,7 @@ public class JobTests
         Run("ID 0", "DestroyObject");
         Enter(0, "DefaultPlane", "0", "0", "-4", "1", "0", "0", "0", "1", "0");
         Run("ID 1", "DestroyObject");
-        Enter(1, "SelectLine", "1", "2", "0", "0", "0", "1");
+        Enter(1, "SelectLine", "1", "2", "1", "0", "0", "1");
         Assert.Equal("(1,2,-4)", Label);
     }
 
