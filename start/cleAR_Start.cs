@@ -214,11 +214,11 @@ public class cleAR_Start
         string[] kinds = { "", "point", "line", "plane" };
         for (int ID = 0; ID < 2; ID++)
         {
-            screen.Append("slot " + ID + ": add button " + Shown(canvas.transform.GetChild(1 + ID * 4).gameObject) + "\n");
-            for (int i = 1; i <= 3; i++)
+            screen.Append("slot " + ID + ": add button " + (GameObject.Find("GameObject_add_" + ID) != null ? "shown" : "hidden") + "\n");
+            foreach (string kind in new[] { "Point", "Line", "Plane" })
             {
-                GameObject panel = canvas.transform.GetChild(1 + ID * 4 + i).gameObject;
-                if (panel.activeInHierarchy)
+                GameObject panel = GameObject.Find(kind + "Panel_GameObject_" + ID);
+                if (panel != null)
                 {
                     screen.Append("  " + panel.name + ":");
                     for (int j = 0; j < panel.transform.childCount; j++)

@@ -42,7 +42,7 @@ namespace UnityEngine
     {
         List<Component> components = new List<Component>();
         public Transform transform;
-        public bool activeSelf = true;
+        public bool activeSelf { get; private set; } = true;
 
         public GameObject(string name)
         {
@@ -118,7 +118,7 @@ namespace UnityEngine
     public class Transform : Component
     {
         List<Transform> children = new List<Transform>();
-        public Transform parent;
+        public Transform parent { get; private set; }
         public Vector3 position;
         public Vector3 localScale = new Vector3(1, 1, 1);
         public Vector3 forward = new Vector3(0, 0, 1);
