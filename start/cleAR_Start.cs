@@ -137,6 +137,10 @@ public class cleAR_Start
                 cleAR_UI_Control.ID = int.Parse(rest);
                 return "";
             case "track":
+                if (rest != "on" && rest != "off")
+                {
+                    return "usage: track on|off\n";
+                }
                 imageTargetHandler.OnTrackableStateChanged(rest == "on" ? DefaultTrackableEventHandler.Status.TRACKED : DefaultTrackableEventHandler.Status.NO_POSE);
                 return "";
             case "type":
