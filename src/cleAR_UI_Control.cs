@@ -316,6 +316,8 @@ public class cleAR_UI_Control : MonoBehaviour {
         intersectObjectLine.SetActive(false);
 
         SetInactive(ID);
+        // The slot is empty again, so no later intersection counts its old object.
+        dimension[ID] = 0;
 
     }
 
@@ -391,6 +393,17 @@ public class cleAR_UI_Control : MonoBehaviour {
         }
 
         return vectors;
+    }
+
+    // Reads a field as ScreenStartDisplay does: "3/4" gives 0.75, other text a plain float.
+    static float ParseNumber(string text)
+    {
+        int slash = text.IndexOf('/');
+        if (slash >= 0)
+        {
+            return float.Parse(text.Substring(0, slash)) / float.Parse(text.Substring(slash + 1));
+        }
+        return float.Parse(text);
     }
 
     public void ShowAndHideIntersect(GameObject intersectSphere)
@@ -520,11 +533,11 @@ public class cleAR_UI_Control : MonoBehaviour {
         Debug.Log(intersect);
         Debug.Log(t);
 
-        // Maths coordinates (x, y, z) are shown in Unity order (-z, x, y). Only the first
-        // component is rounded to two decimals; the other two are rounded to whole numbers.
+        // Maths coordinates (x, y, z) are shown in Unity order (-z, x, y). Each component is
+        // rounded to two decimals.
         Vector3 intersectUnity = new Vector3(-intersect[2], intersect[0], intersect[1]);
         // Scalesphere wird in die Mitte gerückt.
-        scaleSphere[3].text = "(" + (System.Math.Round(intersectUnity[0], 2)) + "," + System.Math.Round(intersectUnity[1]) + "," + System.Math.Round(intersectUnity[2]) + ")";
+        scaleSphere[3].text = "(" + (System.Math.Round(intersectUnity[0], 2)) + "," + System.Math.Round(intersectUnity[1], 2) + "," + System.Math.Round(intersectUnity[2], 2) + ")";
         scaleSphere[3].enabled = false;
 
         intersectButton.SetActive(false);
@@ -555,37 +568,36 @@ public class cleAR_UI_Control : MonoBehaviour {
         Vector3[] lineParameter = new Vector3[2]; //Scaliert auf Scale = 1f
 
         Vector3[] normalVector = new Vector3[2];
-        // int.Parse throws on fractions or decimals even though ScreenStartDisplay accepts them.
-        // Every slot must therefore hold a whole number by this point.
+        // Fractions and decimals are read as ScreenStartDisplay reads them.
         normalVector[0] = new Vector3(
-            int.Parse(panelVectors[0][3].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][4].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][5].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[0][3].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][4].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][5].GetComponentInChildren<Text>().text));
         normalVector[1] = new Vector3(
-            int.Parse(panelVectors[1][3].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][4].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][5].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[1][3].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][4].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][5].GetComponentInChildren<Text>().text));
 
         Vector3[] coordinateVector = new Vector3[2];
         coordinateVector[0] = new Vector3(
-            int.Parse(panelVectors[0][0].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][1].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][2].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[0][0].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][1].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][2].GetComponentInChildren<Text>().text));
         coordinateVector[1] = new Vector3(
-            int.Parse(panelVectors[1][0].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][1].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][2].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[1][0].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][1].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][2].GetComponentInChildren<Text>().text));
 
 
         Vector3[] directionVector = new Vector3[2];
         directionVector[0] = new Vector3(
-            int.Parse(panelVectors[0][6].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][7].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][8].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[0][6].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][7].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][8].GetComponentInChildren<Text>().text));
         directionVector[1] = new Vector3(
-            int.Parse(panelVectors[1][6].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][7].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][8].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[1][6].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][7].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][8].GetComponentInChildren<Text>().text));
 
         // Each plane is given as point, normal-slot vector and direction-slot vector (slots 3–5
         // and 6–8). Crossing the two in-plane vectors gives the plane normal, and crossing both
@@ -601,7 +613,9 @@ public class cleAR_UI_Control : MonoBehaviour {
         Vector3 intersectUnity;
         Vector3 intersectUnityNotScaled;
         // Near-zero when the planes are parallel or one plane's two vectors are collinear. The
-        // 0.006 threshold below treats that case as no intersection.
+        // 0.006 threshold below treats that case as no intersection. The denominator equals
+        // |lineDirectionVector|², so the threshold shrinks with the normals when fractions make
+        // them shorter than 1; whole numbers keep 0.006.
         float denominator = Vector3.Dot(directionVectorThree, directionVectorFive);
         // The direction is divided by the gcd of its components so the shown direction is
         // smallest. Example: (4, 6, 0) has gcd 2 and gives (2, 3, 0). If all components are zero
@@ -614,7 +628,7 @@ public class cleAR_UI_Control : MonoBehaviour {
         intersectButton.SetActive(false);
         intersectObjectLine.SetActive(false);
 
-        if (Mathf.Abs(denominator) > 0.006f)
+        if (Mathf.Abs(denominator) > 0.006f * System.Math.Min(1f, directionVectorThree.sqrMagnitude * directionVectorFour.sqrMagnitude))
         {
             Vector3 differenceOfCoordinateVectors = coordinateVector[0] - coordinateVector[1];
             float lineMethod = Vector3.Dot(directionVectorThree, differenceOfCoordinateVectors) / denominator;
@@ -625,14 +639,16 @@ public class cleAR_UI_Control : MonoBehaviour {
             intersect[0] = intersectUnity;
             intersect[1] = intersectUnityNotScaled;
 
-            if (System.Math.Abs(intersectUnity[0]) <= controlScale && System.Math.Abs(intersectUnity[1]) <= controlScale && System.Math.Abs(intersectUnity[2]) <= controlScale)
+            // The line is offered when it crosses the cube, wherever its base point lies.
+            Vector3[] linePoint = SetBeginAndEndPoint(intersect, controlScale);
+            if (linePoint[0] != linePoint[1])
             {
                 // Scalesphere wird in die Mitte gerückt.
                 intersectButton.SetActive(true);
 
 
                 Debug.Log("s: " + lineParameter[0] + "u *" + lineDirectionVector);
-                scaleSphere[3].text = "s: (" + (System.Math.Round(lineParameter[0][0], 2)) + "," + System.Math.Round(lineParameter[0][1]) + "," + System.Math.Round(lineParameter[0][2]) + ") " 
+                scaleSphere[3].text = "s: (" + (System.Math.Round(lineParameter[0][0], 2)) + "," + System.Math.Round(lineParameter[0][1], 2) + "," + System.Math.Round(lineParameter[0][2], 2) + ") " 
                     + "+ u * (" + (System.Math.Round(lineParameter[1][0])) + "," + System.Math.Round(lineParameter[1][1]) + "," + System.Math.Round(lineParameter[1][2]) + ")";
                 scaleSphere[3].enabled = false;
 
@@ -660,23 +676,23 @@ public class cleAR_UI_Control : MonoBehaviour {
         
         Vector3[] alpha = new Vector3[2];
         alpha[0] = new Vector3(
-            int.Parse(panelVectors[0][0].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][1].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][2].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[0][0].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][1].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][2].GetComponentInChildren<Text>().text));
         alpha[1] = new Vector3(
-            int.Parse(panelVectors[0][3].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][4].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[0][5].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[0][3].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][4].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[0][5].GetComponentInChildren<Text>().text));
 
         Vector3[] beta = new Vector3[2];
         beta[0] = new Vector3(
-            int.Parse(panelVectors[1][0].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][1].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][2].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[1][0].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][1].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][2].GetComponentInChildren<Text>().text));
         beta[1] = new Vector3(
-            int.Parse(panelVectors[1][3].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][4].GetComponentInChildren<Text>().text),
-            int.Parse(panelVectors[1][5].GetComponentInChildren<Text>().text));
+            ParseNumber(panelVectors[1][3].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][4].GetComponentInChildren<Text>().text),
+            ParseNumber(panelVectors[1][5].GetComponentInChildren<Text>().text));
 
         // Two lines A + t·a and B + s·b meet only if they are coplanar, so (B - A)·(a × b) must be
         // 0. They must also not be parallel, so |a × b|² must be greater than 0.
@@ -695,7 +711,7 @@ public class cleAR_UI_Control : MonoBehaviour {
 
             Vector3 pointUnity = new Vector3(-point[2], point[0], point[1]);
             // Scalesphere wird in die Mitte gerückt.
-            scaleSphere[3].text = "(" + (System.Math.Round(point[0], 2)) + "," + System.Math.Round(point[1]) + "," + System.Math.Round(point[2]) + ")";
+            scaleSphere[3].text = "(" + (System.Math.Round(point[0], 2)) + "," + System.Math.Round(point[1], 2) + "," + System.Math.Round(point[2], 2) + ")";
             scaleSphere[3].enabled = false;
 
             intersectUnity = new Vector3(point[1], point[2], -point[0]);
@@ -817,7 +833,8 @@ public class cleAR_UI_Control : MonoBehaviour {
         { 
             result = gcd(vec[i], result);
 
-            // Exact float comparison only works because the components come from integer input.
+            // Exact float comparison: whole-number input reaches 1 exactly, while fractions may
+            // miss this early stop and go on with the loop.
             if (result == 1)
             {
                 return 1;
@@ -1106,8 +1123,15 @@ public class cleAR_UI_Control : MonoBehaviour {
                     Debug.Log(codeData);
                     Debug.Log(scanCode);
                     noCodeScanned = false;
-                    FillInputField(codeData);
-                    ToggleScanCode();
+                    // Scanning stops even when a code in another form throws while filling.
+                    try
+                    {
+                        FillInputField(codeData);
+                    }
+                    finally
+                    {
+                        ToggleScanCode();
+                    }
                 }
             }
 

@@ -111,19 +111,22 @@ public class cleAR_Start
         {
             return "";
         }
-        string output;
+        string output = Logged(() => Command(words));
+        return output + Logged(() => { Call("Update"); return ""; });
+    }
+
+    // Unity logs an exception of a script and goes on
+    static string Logged(Func<string> step)
+    {
         try
         {
-            output = Command(words);
+            return step();
         }
         catch (Exception e)
         {
-            // Unity logs an exception of a script and goes on
             Exception error = e is TargetInvocationException ? e.InnerException : e;
-            output = "error: " + error.GetType().Name + ": " + error.Message + "\n";
+            return "error: " + error.GetType().Name + ": " + error.Message + "\n";
         }
-        Call("Update");
-        return output;
     }
 
     string Command(string[] words)

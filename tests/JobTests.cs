@@ -132,6 +132,8 @@ public class JobTests
         Run("ID 1", "DestroyObject");
         Enter(1, "SelectLine", "1", "2", "1", "0", "0", "1");
         Assert.Equal("(1,2,-4)", Label);
+        Enter(1, "SelectLine", "1", "1/2", "1", "0", "0", "1");
+        Assert.Equal("(1,0.5,-4)", Label);
     }
 
     [Fact]
@@ -156,6 +158,8 @@ public class JobTests
         Enter(1, "SelectLine", "0", "0", "0", "2", "0", "0");
         Assert.False(start.control.intersectButton.activeSelf);
         Assert.Equal("(0,1,0)", Label);
+        Enter(1, "SelectLine", "1/2", "0", "0", "0", "0.5", "0");
+        Assert.Equal("(0.5,1,0)", Label);
     }
 
     [Fact]
@@ -168,6 +172,13 @@ public class JobTests
         Transform line = start.control.intersectObjectLine.transform;
         Assert.Equal(new Vector3(0f, 122f, -1f), line.position);
         Assert.Equal(new Vector3(1f, 1f, 200f), line.localScale);
+
+        // Fractions, and a base point outside the cube of a line that crosses it
+        Enter(0, "DefaultPlane", "0", "0", "0", "1/2", "0", "0", "0", "0.5", "0");
+        Enter(1, "DefaultPlane", "0", "500", "5", "0", "1/2", "0", "0", "0", "1/2");
+        Assert.Equal("s: (0,500,0) + u * (0,1,0)", Label);
+        Assert.True(start.control.intersectButton.activeSelf);
+        Assert.Equal(new Vector3(0f, 120f, 0f), line.position);
     }
 
     [Fact]
@@ -220,6 +231,9 @@ public class JobTests
         Assert.Null(GameObject.Find("PlanePanel_GameObject_1"));
         Assert.False(start.control.intersectButton.activeSelf);
         Assert.False(start.control.intersectObjectPoint.activeSelf);
+        // The removed plane no longer meets the line
+        Run("ID 0", "DoneButton");
+        Assert.False(start.control.intersectButton.activeSelf);
     }
 
     [Fact]
@@ -277,6 +291,11 @@ public class JobTests
         Assert.Equal(1f, start.canvas.GetComponent<CanvasGroup>().alpha);
         Assert.True(start.canvas.GetComponent<CanvasGroup>().interactable);
         Assert.Equal(Color.white, start.scanButton.GetComponent<UnityEngine.UI.Image>().color);
+
+        // A code in another form stops scanning too
+        Run("scan x;1;2;3");
+        Assert.StartsWith("error: FormatException", start.Run("ToggleScanCode"));
+        Assert.Equal(1f, start.canvas.GetComponent<CanvasGroup>().alpha);
     }
 
     [Fact]
