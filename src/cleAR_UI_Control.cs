@@ -871,7 +871,7 @@ public class cleAR_UI_Control : MonoBehaviour {
 
     public void ZoomOut()
     {
-        controlScale = (float)(controlScale * 10);
+        controlScale = controlScale * 10;
         Debug.Log("controlScale after ZoomOut: " + controlScale);
         ChangeUIElements(controlScale);
     }
@@ -962,7 +962,7 @@ public class cleAR_UI_Control : MonoBehaviour {
         //                 C,D;  7;0;0;2; 0;-1; 1; 0,
         //                 D,C;  7;0;0;3; 1; 0; 1; 0,   ] 
 
-        string[] sumString = myString.Split('+').Select(n => Convert.ToString(n)).ToArray();
+        string[] sumString = myString.Split('+');
         // Rows are sized to datenlaenge columns. A segment with more ';' fields than that throws
         // IndexOutOfRange, and missing fields stay null.
         string[,] split = new string[sumString.Length, datenlaenge];
@@ -970,7 +970,7 @@ public class cleAR_UI_Control : MonoBehaviour {
 
         // copy Components of one Pointstring/Plane to string
         string[] data = new string[datenlaenge];
-        data = sumString[0].Split(';').Select(n => Convert.ToString(n)).ToArray();
+        data = sumString[0].Split(';');
 
 
 
@@ -980,7 +980,7 @@ public class cleAR_UI_Control : MonoBehaviour {
         // LOOP over Planes
         for (int i = 0; i < sumString.Length; i++)
         {
-            data = sumString[i].Split(';').Select(n => Convert.ToString(n)).ToArray();
+            data = sumString[i].Split(';');
             for (int j = 0; j < data.Length; j++)
             {
                 split[i, j] = data[j];
@@ -1115,7 +1115,7 @@ public class cleAR_UI_Control : MonoBehaviour {
                 var data = barCodeReader.Decode(cameraFeed.Pixels, cameraFeed.BufferWidth, cameraFeed.BufferHeight, RGBLuminanceSource.BitmapFormat.Gray8);
                 if (data != null)
                 {
-                    codeData = Convert.ToString(data.Text);
+                    codeData = data.Text;
                     Debug.Log(codeData);
                 }
                 if (codeData != null)
