@@ -187,12 +187,9 @@ public class cleAR_UI_Control : MonoBehaviour {
     // Conversion from strings to floats
     public static void ActivateDone() { 
         Debug.Log("ActivateDone - dimension[ID]: " + dimension[ID]);
-        int i = 0;
         for (int l = 0; l < 3*dimension[ID]; l++)
         {
             if (panelVectors[ID][l].GetComponentInChildren<Text>().text != "") {
-                i++;
-
                 // if letzte = -> löschen f.* -> f.
                 if (panelVectors[ID][l].GetComponentInChildren<Text>().text.Length > 0 )
                 {
@@ -240,8 +237,7 @@ public class cleAR_UI_Control : MonoBehaviour {
 
         // Create ID field and scale sphere
         // Zahlenfeld wird erzeugt
-        Vector3[] vectors = new Vector3 [dimension[ID]];
-        vectors = ScreenStartDisplay(dimension[ID]);
+        Vector3[] vectors = ScreenStartDisplay(dimension[ID]);
         Debug.Log("vectors[0][0]: " + vectors[0][0]);
         // Geometric objects Point, Line, Plane (with Vectors and Color) are created
         if (dimension[ID]==1)
@@ -510,8 +506,7 @@ public class cleAR_UI_Control : MonoBehaviour {
 
         if(dimension[0] == 3 && dimension[1] == 3)
         {
-            Vector3[] linePoint = new Vector3[2];
-            linePoint = SetBeginAndEndPoint(PlanePlaneIntersect(), controlScale);
+            Vector3[] linePoint = SetBeginAndEndPoint(PlanePlaneIntersect(), controlScale);
             intersectObjectLine.GetComponent<Renderer>().material.color = Color.black;
             intersectObjectLine.transform.position = SetCylinderPosition(intersectObjectLine, linePoint[0], linePoint[1], controlScale);
         }
@@ -610,8 +605,6 @@ public class cleAR_UI_Control : MonoBehaviour {
         // directionVectorThree.
         Vector3 directionVectorFive = Vector3.Cross(directionVectorFour, lineDirectionVector);
 
-        Vector3 intersectUnity;
-        Vector3 intersectUnityNotScaled;
         // Near-zero when the planes are parallel or one plane's two vectors are collinear. The
         // 0.006 threshold below treats that case as no intersection. The denominator equals
         // |lineDirectionVector|², so the threshold shrinks with the normals when fractions make
@@ -634,10 +627,8 @@ public class cleAR_UI_Control : MonoBehaviour {
             float lineMethod = Vector3.Dot(directionVectorThree, differenceOfCoordinateVectors) / denominator;
             lineParameter[0] = coordinateVector[1] + lineMethod * directionVectorFive;
             // Same reordering as the maths-to-Unity mapping, here written as (y, z, -x).
-            intersectUnity = new Vector3(lineParameter[0][1], lineParameter[0][2], -lineParameter[0][0]);
-            intersectUnityNotScaled = new Vector3(lineParameter[1][1], lineParameter[1][2], -lineParameter[1][0]);
-            intersect[0] = intersectUnity;
-            intersect[1] = intersectUnityNotScaled;
+            intersect[0] = new Vector3(lineParameter[0][1], lineParameter[0][2], -lineParameter[0][0]);
+            intersect[1] = new Vector3(lineParameter[1][1], lineParameter[1][2], -lineParameter[1][0]);
 
             // The line is offered when it crosses the cube, wherever its base point lies.
             Vector3[] linePoint = SetBeginAndEndPoint(intersect, controlScale);
@@ -709,7 +700,6 @@ public class cleAR_UI_Control : MonoBehaviour {
             // A + x*a = S-Schnittpunkt
             point = alpha[0] + t * alpha[1];
 
-            Vector3 pointUnity = new Vector3(-point[2], point[0], point[1]);
             // Scalesphere wird in die Mitte gerückt.
             scaleSphere[3].text = "(" + (System.Math.Round(point[0], 2)) + "," + System.Math.Round(point[1], 2) + "," + System.Math.Round(point[2], 2) + ")";
             scaleSphere[3].enabled = false;
@@ -737,8 +727,7 @@ public class cleAR_UI_Control : MonoBehaviour {
 
     public Vector3 ScaleCentralPoint(Vector3 anyVector, float scale)
     {
-        Vector3 middlePoint;
-        middlePoint = new Vector3();
+        Vector3 middlePoint = new Vector3();
 
         middlePoint[0] = anyVector[0] * 100f / scale;
         // Applies the same scene mapping as the intersection markers, including the +120 lift.
@@ -969,8 +958,7 @@ public class cleAR_UI_Control : MonoBehaviour {
 
 
         // copy Components of one Pointstring/Plane to string
-        string[] data = new string[datenlaenge];
-        data = sumString[0].Split(';');
+        string[] data = sumString[0].Split(';');
 
 
 
