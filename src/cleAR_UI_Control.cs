@@ -11,7 +11,7 @@ using ZXing;
 public class cleAR_UI_Control : MonoBehaviour {
     /*  
         ID=0 ... the First Point, Line or Plane;
-        ID=1 ... SecondPointt, Line or Plane;
+        ID=1 ... the Second Point, Line or Plane;
         ID=2 ... DoubleDone (only for Test-Buttons)
         Dimension=1 ... Point 
         Dimension=2 ... Line
@@ -486,8 +486,8 @@ public class cleAR_UI_Control : MonoBehaviour {
 
     public void CheckExistenceIntersect()
     {
-        int i = 0;
-        int j = 1;
+        int lineID = 0;
+        int planeID = 1;
 
         if (dimension[0] == 2 && dimension[1] == 2)
         {
@@ -498,10 +498,10 @@ public class cleAR_UI_Control : MonoBehaviour {
         {
             if (dimension[0] == 3 && dimension[1] == 2)
             {
-                j = 0;
-                i = 1;
+                planeID = 0;
+                lineID = 1;
             }
-            intersectObjectPoint.transform.position = LinePlaneIntersect(j, i);
+            intersectObjectPoint.transform.position = LinePlaneIntersect(planeID, lineID);
         }
 
         if(dimension[0] == 3 && dimension[1] == 3)
@@ -562,13 +562,13 @@ public class cleAR_UI_Control : MonoBehaviour {
         Vector3 [] intersect = new Vector3 [2];
         Vector3[] lineParameter = new Vector3[2]; //Scaliert auf Scale = 1f
 
-        Vector3[] normalVector = new Vector3[2];
+        Vector3[] firstDirectionVector = new Vector3[2];
         // Fractions and decimals are read as ScreenStartDisplay reads them.
-        normalVector[0] = new Vector3(
+        firstDirectionVector[0] = new Vector3(
             ParseNumber(panelVectors[0][3].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[0][4].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[0][5].GetComponentInChildren<Text>().text));
-        normalVector[1] = new Vector3(
+        firstDirectionVector[1] = new Vector3(
             ParseNumber(panelVectors[1][3].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[1][4].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[1][5].GetComponentInChildren<Text>().text));
@@ -584,32 +584,32 @@ public class cleAR_UI_Control : MonoBehaviour {
             ParseNumber(panelVectors[1][2].GetComponentInChildren<Text>().text));
 
 
-        Vector3[] directionVector = new Vector3[2];
-        directionVector[0] = new Vector3(
+        Vector3[] secondDirectionVector = new Vector3[2];
+        secondDirectionVector[0] = new Vector3(
             ParseNumber(panelVectors[0][6].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[0][7].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[0][8].GetComponentInChildren<Text>().text));
-        directionVector[1] = new Vector3(
+        secondDirectionVector[1] = new Vector3(
             ParseNumber(panelVectors[1][6].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[1][7].GetComponentInChildren<Text>().text),
             ParseNumber(panelVectors[1][8].GetComponentInChildren<Text>().text));
 
-        // Each plane is given as point, normal-slot vector and direction-slot vector (slots 3–5
-        // and 6–8). Crossing the two in-plane vectors gives the plane normal, and crossing both
-        // normals gives the line direction.
-        Vector3 directionVectorThree = Vector3.Cross(normalVector[0], directionVector[0]);
-        Vector3 directionVectorFour = Vector3.Cross(normalVector[1], directionVector[1]);
-        Vector3 lineDirectionVector = Vector3.Cross(directionVectorThree, directionVectorFour);
-        // directionVectorFive lies in plane 1 and is perpendicular to the line direction. Stepping
-        // along it from plane 1's point reaches plane 2, with the step length found from
-        // directionVectorThree.
-        Vector3 directionVectorFive = Vector3.Cross(directionVectorFour, lineDirectionVector);
+        // Each plane is given as a point and two direction vectors (slots 0–2, 3–5 and 6–8).
+        // Crossing the two direction vectors gives the plane normal, and crossing both normals
+        // gives the line direction.
+        Vector3 firstPlaneNormal = Vector3.Cross(firstDirectionVector[0], secondDirectionVector[0]);
+        Vector3 secondPlaneNormal = Vector3.Cross(firstDirectionVector[1], secondDirectionVector[1]);
+        Vector3 lineDirectionVector = Vector3.Cross(firstPlaneNormal, secondPlaneNormal);
+        // stepDirection lies in the second plane and is perpendicular to the line direction.
+        // Stepping along it from the second plane's point reaches the first plane, with the step
+        // found from firstPlaneNormal.
+        Vector3 stepDirection = Vector3.Cross(secondPlaneNormal, lineDirectionVector);
 
         // Near-zero when the planes are parallel or one plane's two vectors are collinear. The
         // 0.006 threshold below treats that case as no intersection. The denominator equals
         // |lineDirectionVector|², so the threshold shrinks with the normals when fractions make
         // them shorter than 1; whole numbers keep 0.006.
-        float denominator = Vector3.Dot(directionVectorThree, directionVectorFive);
+        float denominator = Vector3.Dot(firstPlaneNormal, stepDirection);
         // The direction is divided by the gcd of its components so the shown direction is
         // smallest. Example: (4, 6, 0) has gcd 2 and gives (2, 3, 0). If all components are zero
         // the gcd is zero and the division gives NaN, but that case also fails the denominator
@@ -621,11 +621,11 @@ public class cleAR_UI_Control : MonoBehaviour {
         intersectButton.SetActive(false);
         intersectObjectLine.SetActive(false);
 
-        if (Mathf.Abs(denominator) > 0.006f * System.Math.Min(1f, directionVectorThree.sqrMagnitude * directionVectorFour.sqrMagnitude))
+        if (Mathf.Abs(denominator) > 0.006f * System.Math.Min(1f, firstPlaneNormal.sqrMagnitude * secondPlaneNormal.sqrMagnitude))
         {
             Vector3 differenceOfCoordinateVectors = coordinateVector[0] - coordinateVector[1];
-            float lineMethod = Vector3.Dot(directionVectorThree, differenceOfCoordinateVectors) / denominator;
-            lineParameter[0] = coordinateVector[1] + lineMethod * directionVectorFive;
+            float step = Vector3.Dot(firstPlaneNormal, differenceOfCoordinateVectors) / denominator;
+            lineParameter[0] = coordinateVector[1] + step * stepDirection;
             // Same reordering as the maths-to-Unity mapping, here written as (y, z, -x).
             intersect[0] = new Vector3(lineParameter[0][1], lineParameter[0][2], -lineParameter[0][0]);
             intersect[1] = new Vector3(lineParameter[1][1], lineParameter[1][2], -lineParameter[1][0]);
@@ -738,50 +738,50 @@ public class cleAR_UI_Control : MonoBehaviour {
         return middlePoint;
     }
 
-    public Vector3 SetCylinderPosition(GameObject next, Vector3 beginPoint, Vector3 endPoint, float scale)
+    public Vector3 SetCylinderPosition(GameObject cylinder, Vector3 beginPoint, Vector3 endPoint, float scale)
     {
         // The cylinder is centred between the two points, aimed along them by LookAt, and
         // stretched on its local z to the segment length.
         Vector3 middlePoint = endPoint - beginPoint;
         middlePoint = (beginPoint + (middlePoint) / 2);
 
-        next.transform.position = middlePoint; 
+        cylinder.transform.position = middlePoint; 
 
-        next.transform.LookAt(beginPoint);
-        next.transform.localScale = new Vector3(1, 1, 2 * (middlePoint - beginPoint).magnitude * 100f / scale);
-        Debug.Log("next.transform.localScale: " + next.transform.localScale);
+        cylinder.transform.LookAt(beginPoint);
+        cylinder.transform.localScale = new Vector3(1, 1, 2 * (middlePoint - beginPoint).magnitude * 100f / scale);
+        Debug.Log("cylinder.transform.localScale: " + cylinder.transform.localScale);
 
         middlePoint = ScaleCentralPoint(middlePoint, scale);
 
         return middlePoint;
     }
 
-    public Vector3 [] SetBeginAndEndPoint(Vector3 [] vectorsMethod, float scale)
+    public Vector3 [] SetBeginAndEndPoint(Vector3 [] lineVectors, float scale)
     {
-        int number = 0;
+        int hits = 0;
         Vector3[] linePoint = new Vector3[2];
 
         for (int i=0; i<3; i++)
         {
-            if (vectorsMethod[1][i] != 0f)
+            if (lineVectors[1][i] != 0f)
             {
                 for (int j= 0; j< 2; j++)
                 { 
                     // For each axis the direction does not leave constant, this solves for where
                     // the line crosses the cube faces +scale (j = 0) and -scale (j = 1). Pow(-1,
                     // j) gives the sign.
-                    float parameter = (((float)System.Math.Pow(-1, j)) * scale - vectorsMethod[0][i]) / (vectorsMethod[1][i]);
-                    intersect = vectorsMethod[0] + parameter * vectorsMethod[1];
+                    float parameter = (((float)System.Math.Pow(-1, j)) * scale - lineVectors[0][i]) / (lineVectors[1][i]);
+                    intersect = lineVectors[0] + parameter * lineVectors[1];
 
                     Debug.Log("intersect: " + intersect);
                     // Only face hits inside the cube are kept. The first two distinct hits are the
                     // ends of the visible segment.
                     if (System.Math.Abs(intersect[0]) <= scale && System.Math.Abs(intersect[1]) <= scale && System.Math.Abs(intersect[2]) <= scale)
                     {
-                        if (number==0)
+                        if (hits==0)
                         {
                             linePoint[0] = intersect;
-                            number += 1;
+                            hits += 1;
                         }
                         else if (intersect != linePoint[0] )
                         {
