@@ -1,4 +1,4 @@
-// One test a job of cleAR_UI_Control (../shared/JOBS.md), then the rules they rest on, all through
+// One test for each thing that cleAR_UI_Control does, then the rules they rest on, all through
 // the scene and the commands of the start.
 using UnityEngine;
 using UnityEngine.UI;
